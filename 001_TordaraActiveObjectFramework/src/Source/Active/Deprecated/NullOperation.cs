@@ -1,0 +1,10 @@
+namespace Tordara.ActiveObject.Framework
+{
+	public class NullOperation : Operation<int>
+	{
+		internal NullOperation()
+		{
+			_priority = -1;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace Tordara.ActiveObject.Framework
+{
+    public delegate object MethodInvokeHandler(object obj, object[] parameters);
+}

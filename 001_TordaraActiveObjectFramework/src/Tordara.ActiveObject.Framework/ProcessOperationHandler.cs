@@ -1,0 +1,4 @@
+namespace Tordara.ActiveObject.Framework
+{
+    public delegate void ProcessOperationHandler(object sender, IOperation operation);
+}

@@ -1,0 +1,116 @@
+using NUnit.Framework;
+using System;
+using System.IO;
+
+using Tordara.ActiveObject.Framework;
+using Tordara.Utility;
+using Tordara.ActiveObject.Test;
+using Tordara.Command;
+
+namespace Tordara.ActiveObject.Test {
+    [TestFixture]
+    public class TestFileChainProcessCommand {
+        private ActiveScheduler _scheduler = null;
+        private String fileName = "X:\\Movies\\1.avi";
+        private String fileNameTo = "X:\\Movies\\1_copy.avi";
+        private String fileName2 = "X:\\Movies\\2.avi";
+        private String fileNameTo2 = "X:\\Movies\\2_copy.avi";
+
+        [TestFixtureSetUp]
+        public void Init() {
+            _scheduler = new ActiveScheduler();
+            _scheduler.Start();
+        }
+
+        [TestFixtureTearDown]
+        public void Destroy() {
+            _scheduler?.Dispose();
+        }
+
+        [Test]
+        public void CanProcessFile() {
+            Action<byte[], FileStream> onProcessFileChain = (bytes, fs) => {
+                fs.Write(bytes, 0, bytes.Length);
+            };
+            
+            var processFileA = _FileChainProcess(fileName, fileNameTo, onProcessFileChain, false);
+            Assert.AreEqual(true, processFileA.HasSucceeded);
+        }
+
+        [Test]
+        public void CanProcessFileTwoFiles() {
+            Action<byte[], FileStream> onProcessFileChain = (bytes, fs) => {
+                fs.Write(bytes, 0, bytes.Length);
+            };
+            Action<byte[], FileStream> onProcessFileChain2 = (bytes, fs) => {
+                fs.Write(bytes, 0, bytes.Length);
+            };
+
+            var processFileA = _FileChainProcess(fileName, fileNameTo, onProcessFileChain, false);
+            var processFileB = _FileChainProcess(fileName2, fileNameTo2, onProcessFileChain2, false);
+
+            //AND operation 
+            var processFiles = processFileA & processFileB;
+            Assert.AreEqual(true, processFiles.HasSucceeded);
+        }
+
+        [Test]
+        public void CanCancelProcessFile() {
+            Action<byte[], FileStream> onProcessFileChain = (bytes, fs) => {
+                fs.Write(bytes, 0, bytes.Length);
+            };
+
+            var processFileA = _FileChainProcess(fileName, fileNameTo, onProcessFileChain, true);
+            if (processFileA.HasCanceled) {
+                File.Delete(fileNameTo);
+            }
+            Assert.AreEqual(false, processFileA.HasFailed);
+            Assert.AreEqual(true, processFileA.HasCanceled);
+        }
+
+        [Test]
+        public void CanProcessFileChainError() {
+            string ERROR_TEXT = @"Test error";
+            Action<byte[], FileStream> onProcessFileChain = (bytes, fs) => {
+                throw new Exception(ERROR_TEXT);
+            };
+
+            var processFileA = _FileChainProcess(fileName, fileNameTo, onProcessFileChain, false);
+            Assert.AreEqual(true, processFileA.HasFailed);
+            Assert.IsNotNull(processFileA.Error);
+            Assert.AreEqual(ERROR_TEXT, processFileA.Error.Message);
+        }
+
+        private Future _FileChainProcess(String fileName, String fileNameTo, Action<byte[], FileStream> onProcessFileChain, bool cancel) {
+            Future f = null;
+
+            using (ActiveScheduler scheduler = new ActiveScheduler())
+            using (FileStream fs = new FileStream(fileNameTo, FileMode.Create, FileAccess.Write, FileShare.Read)) {
+                //File copy as processing the file in pieces
+                ActiveObjectProxyServant aps = new ActiveObjectProxyServant();
+
+                OperationPriorityId priority = OperationPriorityId.Lowest;
+                var p4 = new ProcessFileByPiecesCommand(fileName, priority);
+                p4.OnProcessFilePiece = (bytes) => {
+                    onProcessFileChain(bytes, fs);
+                };
+
+                f = aps.ExecuteAll<int>(
+                    scheduler,
+                    typeof(ServantOperation<int>),
+                    p4,
+                    priority,
+                    0
+                );
+
+                if (cancel) {
+                    aps.CancelExecute(f.GetId());
+                }
+
+                f.Wait();
+                fs.Close();
+            }
+            return f;
+        }
+    }
+}
