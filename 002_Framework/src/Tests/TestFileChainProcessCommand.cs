@@ -11,20 +11,24 @@ namespace Tordara.ActiveObject.Test {
     [TestFixture]
     public class TestFileChainProcessCommand {
         private ActiveScheduler _scheduler = null;
-        private String fileName = "X:\\Movies\\1.avi";
-        private String fileNameTo = "X:\\Movies\\1_copy.avi";
-        private String fileName2 = "X:\\Movies\\2.avi";
-        private String fileNameTo2 = "X:\\Movies\\2_copy.avi";
+        private String fileName = Path.Combine(Path.GetTempPath(), "1.avi");
+        private String fileNameTo = Path.Combine(Path.GetTempPath(), "1_copy.avi");
+        private String fileName2 = Path.Combine(Path.GetTempPath(), "2.avi");
+        private String fileNameTo2 = Path.Combine(Path.GetTempPath(), "2_copy.avi");
 
-        [TestFixtureSetUp]
+        [OneTimeSetUp]
         public void Init() {
             _scheduler = new ActiveScheduler();
             _scheduler.Start();
+            File.WriteAllBytes(fileName, new byte[25 * 1024 * 1024]);
+            File.WriteAllBytes(fileName2, new byte[3 * 1024 * 1024]);
         }
 
-        [TestFixtureTearDown]
+        [OneTimeTearDown]
         public void Destroy() {
             _scheduler?.Dispose();
+            foreach (var file in new[] { fileName, fileNameTo, fileName2, fileNameTo2 })
+                File.Delete(file);
         }
 
         [Test]

@@ -311,10 +311,12 @@ namespace Tordara.Utility
 
 		private static void RunAtDebugModeOnly(PanicCategoryId panicTypeId, bool mustBeCondition, Exception exception, string message, params object[] args)
 		{
+#if DEBUG
 			if (!mustBeCondition)
 			{
 				throw new DebugAssertionException(message, exception, args);
 			}
+#endif
 		}
 
 		private static void RunThisAlways(PanicCategoryId panicTypeId, bool mustBeCondition, Exception exception, string message, params object[] args)

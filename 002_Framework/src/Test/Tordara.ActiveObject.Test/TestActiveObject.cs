@@ -11,13 +11,13 @@ namespace Tordara.ActiveObject.Test
     {
         ActiveScheduler _scheduler = null;
 
-        [TestFixtureSetUp]
+        [OneTimeSetUp]
         public void Init()
         {
             _scheduler = new ActiveScheduler();
         }
 
-        [TestFixtureTearDown]
+        [OneTimeTearDown]
         public void Destroy()
         {
             if(null != _scheduler)
@@ -327,9 +327,9 @@ namespace Tordara.ActiveObject.Test
         }
 
         [Test]
-        [ExpectedException(typeof(OperationFailedException))]
         public void CanErrorServantMethodWrongValueCall()
         {
+            Assert.Throws<OperationFailedException>(() => {
             try
             {
                 CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
@@ -344,12 +344,13 @@ namespace Tordara.ActiveObject.Test
             {
                 throw ex.InnerException;
             }
+            });
         }
 
-        [ExpectedException(typeof(ActiveObjectMappingException))]
         [Test]
         public void CanCheckWrongGuardMethodName()
         {
+            Assert.Throws<ActiveObjectMappingException>(() => {
             try
             {
                 CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
@@ -359,12 +360,13 @@ namespace Tordara.ActiveObject.Test
             {
                 throw ex.InnerException;
             }
+            });
         }
 
-        [ExpectedException(typeof(ActiveObjectMappingException))]
         [Test]
         public void CanCheckWrongServantMethodName()
         {
+            Assert.Throws<ActiveObjectMappingException>(() => {
             try
             {
                 CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
@@ -374,6 +376,7 @@ namespace Tordara.ActiveObject.Test
             {
                 throw ex.InnerException;
             }
+            });
         }
 
         private List<Future<int>> _GetFutureList(IDispatcher scheduler, string[] methodNames)

@@ -17,23 +17,23 @@ namespace Tordara.ActiveObject.Test {
         public static string GuardedExceptionText = "Guard throws exception";
         public static string ServantExceptionText = "Servant throws exception";
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "Allow")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "Allow")]
         public int GuardedDoSomethingOK(int p1, string p2) {
             return GuardedDoSomethingOKReturnValue;
         }
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "Deny")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "Deny")]
         public int GuardedDoSomethingDeny(int p1, string p2) {
             return GuardedDoSomethingDenyReturnValue;
         }
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "AllowDelayed")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "AllowDelayed")]
         public int GuardedDoSomethingOKDelayed(int p1, string p2) {
             return GuardedDoSomethingOKDelayedReturnValue;
         }
 
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "Allow")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "Allow")]
         public void VoidDoSomething() {
         }
 
@@ -47,12 +47,12 @@ namespace Tordara.ActiveObject.Test {
             return p1;
         }
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "Allow")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "Allow")]
         public int NormalPriorityDoSomething(int p1, string p2) {
             return p1;
         }
 
-        [OperationAttribute(OperationPriorityId.Low, typeof(Operation<int>), "Allow")]
+        [OperationAttribute(OperationPriorityId.Lower, typeof(Operation<int>), "Allow")]
         public int LowerPriorityDoSomething(int p1, string p2) {
             return p1;
         }
@@ -62,7 +62,7 @@ namespace Tordara.ActiveObject.Test {
             return p1;
         }
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "Allow")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "Allow")]
         public int NormalPrioritySleep(int sleepForInMilliseconds) {
             Future.Sleep(sleepForInMilliseconds);
 
@@ -70,17 +70,17 @@ namespace Tordara.ActiveObject.Test {
         }
 
         //methods that generates error conditions and exceptions
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "Allow")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "Allow")]
         public int ErrorServantDoSomething(int p1, string p2) {
             throw new Exception(ServantExceptionText);
         }
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "AllowException")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "AllowException")]
         public int ErrorGuardDoSomething(int p1, string p2) {
             return GuardedDoSomethingOKReturnValue;
         }
 
-        [OperationAttribute(OperationPriorityId.High, typeof(Operation<int>), "Allow32d3r3t5umn6y")]
+        [OperationAttribute(OperationPriorityId.Normal, typeof(Operation<int>), "Allow32d3r3t5umn6y")]
         public int WrongGuardNameDoSomething(int p1, string p2) {
             return GuardedDoSomethingOKReturnValue;
         }
