@@ -1,6 +1,7 @@
 using NUnit.Framework;
 using System;
 using System.IO;
+using System.Linq;
 
 using Tordara.ActiveObject.Framework;
 using Tordara.Utility;
@@ -20,7 +21,9 @@ namespace Tordara.ActiveObject.Test {
         public void Init() {
             _scheduler = new ActiveScheduler();
             _scheduler.Start();
-            File.WriteAllBytes(fileName, new byte[25 * 1024 * 1024]);
+            var bytes = new byte[25 * 1024 * 1024];
+            new Random(1).NextBytes(bytes);
+            File.WriteAllBytes(fileName, bytes);
             File.WriteAllBytes(fileName2, new byte[3 * 1024 * 1024]);
         }
 
@@ -85,7 +88,51 @@ namespace Tordara.ActiveObject.Test {
             Assert.AreEqual(ERROR_TEXT, processFileA.Error.Message);
         }
 
-        private Future _FileChainProcess(String fileName, String fileNameTo, Action<byte[], FileStream> onProcessFileChain, bool cancel) {
+        [Test]
+        public void CanFailProcessFileOnLaterPiece() {
+            int pieces = 0;
+            Action<byte[], FileStream> onProcessFileChain = (bytes, fs) => {
+                if (++pieces == 2)
+                    throw new Exception("Test error");
+            };
+
+            var processFileA = _FileChainProcess(fileName, fileNameTo, onProcessFileChain, false);
+            Assert.AreEqual(FutureStateId.Failed, processFileA.State);
+        }
+
+        [Test]
+        public void CanProcessFileWithDoneCallback() {
+            int calls = 0;
+            Action<byte[], FileStream> onProcessFileChain = (bytes, fs) => {
+                fs.Write(bytes, 0, bytes.Length);
+            };
+
+            var processFileA = _FileChainProcess(fileName, fileNameTo, onProcessFileChain, false, value => calls++);
+            Assert.AreEqual(true, processFileA.HasSucceeded);
+            Assert.AreEqual(1, calls);
+            Assert.IsTrue(File.ReadAllBytes(fileName).SequenceEqual(File.ReadAllBytes(fileNameTo)));
+        }
+
+        [Test]
+        public void CanExecuteOnePiece() {
+            byte[] piece = null;
+            int progress = 0;
+            var p4 = new ProcessFileByPiecesCommand(fileName, OperationPriorityId.Normal);
+            p4.OnProcessFilePiece = bytes => piece = bytes;
+            p4.OnProcessFileProgress = percent => progress = percent;
+
+            var future = new ActiveObjectProxyServant().Execute<int>(_scheduler, typeof(ServantOperation<int>), p4, OperationPriorityId.Normal);
+            Assert.AreEqual(10 * 1024 * 1024, future.Value);
+            Assert.IsTrue(File.ReadAllBytes(fileName).Take(future.Value).SequenceEqual(piece));
+            Assert.AreEqual(40, progress);
+        }
+
+        [Test]
+        public void CanCheckMissingFile() {
+            Assert.Throws<AlwaysAssertionException>(() => new ProcessFileByPiecesCommand(fileName + ".missing", OperationPriorityId.Normal));
+        }
+
+        private Future _FileChainProcess(String fileName, String fileNameTo, Action<byte[], FileStream> onProcessFileChain, bool cancel, Action<int> doneCallback = null) {
             Future f = null;
 
             using (ActiveScheduler scheduler = new ActiveScheduler())
@@ -99,13 +146,13 @@ namespace Tordara.ActiveObject.Test {
                     onProcessFileChain(bytes, fs);
                 };
 
-                f = aps.ExecuteAll<int>(
+                f = doneCallback == null ? aps.ExecuteAll<int>(
                     scheduler,
                     typeof(ServantOperation<int>),
                     p4,
                     priority,
                     0
-                );
+                ) : aps.ExecuteAll<int>(scheduler, typeof(ServantOperation<int>), p4, priority, 0, doneCallback);
 
                 if (cancel) {
                     aps.CancelExecute(f.GetId());

@@ -51,7 +51,7 @@ namespace Tordara.Utility
 		{
 			if (resource == null)
 			{
-				resource = new Resource<T>(new ResourceProvider<T>().Allocate());
+				resource = new Resource<T>(_provider.Allocate());
 				Assertion.ALWAYS_NOTNULL(resource, "LazyAllocator.AllocateResource.resource");
 				_resource = resource;
 			}
@@ -67,6 +67,7 @@ namespace Tordara.Utility
 			if(provider != null && resource != null)
 			{
 				provider.Deallocate(resource.Use());
+				_resource = null;
 			}
 		}
 

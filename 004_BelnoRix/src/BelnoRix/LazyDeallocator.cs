@@ -82,7 +82,7 @@ namespace Tordara.Utility
 			lock(_syncObj)
 			{
 				// Enable timer
-				PrepareTimer(_timer, _delayInMilliseconds, true);
+				_timer = PrepareTimer(_timer, _delayInMilliseconds, true);
 				Assertion.ALWAYS_NOTNULL(_timer, "LazyDeallocator.ReleaseResource._timer not null");
 
 				_prepared = false;
@@ -114,7 +114,7 @@ namespace Tordara.Utility
 				timer.Stop();
 				timer.Elapsed -= new ElapsedEventHandler(TimerElapsed);
 				timer.Dispose();
-				timer = null;
+				_timer = null;
 			}
 		}
 

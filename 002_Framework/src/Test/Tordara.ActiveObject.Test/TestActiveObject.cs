@@ -37,6 +37,21 @@ namespace Tordara.ActiveObject.Test
         #region Tests
 
         [Test]
+        public void CanCountProcessedOperations()
+        {
+            int processed = 0;
+            using (ActiveScheduler dispatcher = new ActiveScheduler())
+            {
+                dispatcher.WhenOperationProcessed += (sender, operation) => processed++;
+                dispatcher.Start();
+                List<Future<int>> futureList = _GetFutureList(dispatcher, new string[] { "NormalPriorityDoSomething", "ErrorServantDoSomething", "HighestPriorityDoSomething" });
+                foreach (var future in futureList)
+                    future.Wait();
+            }
+            Assert.AreEqual(3, processed);
+        }
+
+        [Test]
         public void CanCreateDispatcher()
         {
             using(new ActiveScheduler())
@@ -190,6 +205,7 @@ namespace Tordara.ActiveObject.Test
                 dispatcher.Stop();
 
                 _currentState_CanSortByPriorityAndOrder_Helper = 1;
+                _mismatch_CanSortByPriorityAndOrder_Helper = false;
                 
                 CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
                 
@@ -203,10 +219,12 @@ namespace Tordara.ActiveObject.Test
 
                 futResult.Wait();
                 Assert.AreEqual(false, futResult.HasFailed);
+                Assert.AreEqual(false, _mismatch_CanSortByPriorityAndOrder_Helper);
             }
         }
 
         int _currentState_CanSortByPriorityAndOrder_Helper = 0;
+        bool _mismatch_CanSortByPriorityAndOrder_Helper = false;
         private void _CanSortByPriorityAndOrder_Helper(int value)
         {
             bool bFailed = false;
@@ -217,6 +235,7 @@ namespace Tordara.ActiveObject.Test
             catch
             {
                 bFailed = true;
+                _mismatch_CanSortByPriorityAndOrder_Helper = true;
             }
             _currentState_CanSortByPriorityAndOrder_Helper ++;
             Console.WriteLine("_CanSortByPriorityAndOrder_Helper: {0} - {1}", value, bFailed?"failed":"successed");
@@ -232,6 +251,7 @@ namespace Tordara.ActiveObject.Test
                 dispatcher.SetStrategy(new PriorityAndLIFO());
 
                 _currentState_CanSortByPriorityAndOrder_Helper = 1;
+                _mismatch_CanSortByPriorityAndOrder_Helper = false;
 
                 CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
 
@@ -245,6 +265,7 @@ namespace Tordara.ActiveObject.Test
 
                 futResult.Wait();
                 Assert.AreEqual(false, futResult.HasFailed);
+                Assert.AreEqual(false, _mismatch_CanSortByPriorityAndOrder_Helper);
             }
         }
 
@@ -258,6 +279,7 @@ namespace Tordara.ActiveObject.Test
                 dispatcher.SetStrategy(new LIFO());
 
                 _currentState_CanSortByPriorityAndOrder_Helper = 1;
+                _mismatch_CanSortByPriorityAndOrder_Helper = false;
 
                 CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
 
@@ -271,6 +293,7 @@ namespace Tordara.ActiveObject.Test
 
                 futResult.Wait();
                 Assert.AreEqual(false, futResult.HasFailed);
+                Assert.AreEqual(false, _mismatch_CanSortByPriorityAndOrder_Helper);
             }
         }
 
@@ -284,6 +307,7 @@ namespace Tordara.ActiveObject.Test
                 dispatcher.SetStrategy(new FIFO());
 
                 _currentState_CanSortByPriorityAndOrder_Helper = 1;
+                _mismatch_CanSortByPriorityAndOrder_Helper = false;
 
                 CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
 
@@ -297,6 +321,7 @@ namespace Tordara.ActiveObject.Test
 
                 futResult.Wait();
                 Assert.AreEqual(false, futResult.HasFailed);
+                Assert.AreEqual(false, _mismatch_CanSortByPriorityAndOrder_Helper);
             }
         }
 

@@ -87,7 +87,7 @@ namespace Tordara.ActiveObject.Framework
                 Future future = _GetCurrentResult(key);
                 Assertion.DEBUG_NOTNULL(future, "UpdateFuture.future");
                 Assertion.DEBUG_NOTNULL(valueToUpdate, "UpdateFuture.valueToUpdate");
-                future &= valueToUpdate;
+                _GetRecordByKey(key).Value.First = future & valueToUpdate;
             }
             finally
             {
