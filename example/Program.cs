@@ -32,8 +32,6 @@ namespace Tordara.Example
             using (ActiveScheduler scheduler = new ActiveScheduler())
             using (FileStream copy = new FileStream(args[1], FileMode.Create, FileAccess.Write))
             {
-                scheduler.Start();
-
                 var greeter = new CustomActiveObjectProxy<Greeter>();
                 Console.WriteLine(greeter.Execute<string>(scheduler, "Greet", new object[] { "Tordara" }).Value);
 

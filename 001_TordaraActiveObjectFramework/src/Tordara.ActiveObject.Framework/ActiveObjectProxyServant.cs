@@ -49,7 +49,7 @@ namespace Tordara.ActiveObject.Framework
                         var key = Guid.NewGuid();
                         var futureCallback = FutureBuilder.Build<TReturnValue>(typeof(FutureCallback<TReturnValue>), value =>
                                 {
-                                        if (!value.Equals(exitValue))
+                                        if (!Equals(value, exitValue))
                                         {
                                                 _ExecuteChain(dispatcher, operationType, servant, key, priority, exitValue);
                                         }
@@ -75,7 +75,7 @@ namespace Tordara.ActiveObject.Framework
                         {
                                 var futureCallback = FutureBuilder.Build<TReturnValue>(typeof(FutureCallback<TReturnValue>), value =>
                                 {
-                                        if (!value.Equals(exitValue))
+                                        if (!Equals(value, exitValue))
                                         {
                                                 _ExecuteChain(dispatcher, operationType, servant, key, priority, exitValue);
                                         }

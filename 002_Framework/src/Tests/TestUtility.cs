@@ -36,6 +36,8 @@ namespace Tordara.ActiveObject.Test {
             public CountingDeallocator(double delayInMilliseconds) : base(delayInMilliseconds) {
             }
 
+            public object SyncObj { get { return _syncObj; } }
+
             protected override ResourceProvider<object> PrepareProvider() {
                 return Provider;
             }
@@ -70,6 +72,20 @@ namespace Tordara.ActiveObject.Test {
                 deallocator.ReleaseResource();
                 Assert.IsTrue(_WaitFor(() => deallocator.Provider.Deallocated == 3));
                 Assert.AreEqual(3, deallocator.Provider.Allocated);
+
+                deallocator.PrepareResource();
+                kept = deallocator.Use();
+                deallocator.ReleaseResource();
+                lock (deallocator.SyncObj) {
+                    Thread.Sleep(600);
+                    deallocator.PrepareResource();
+                }
+                Thread.Sleep(300);
+                Assert.AreSame(kept, deallocator.Use());
+                Assert.AreEqual(3, deallocator.Provider.Deallocated);
+                deallocator.ReleaseResource();
+                deallocator.Dispose();
+                Assert.AreEqual(4, deallocator.Provider.Deallocated);
             }
         }
 

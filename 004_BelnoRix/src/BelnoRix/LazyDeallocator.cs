@@ -108,7 +108,7 @@ namespace Tordara.Utility
 
 		protected virtual void ReleaseTimer(System.Timers.Timer timer)
 		{
-			Assertion.DEBUG_NOTNULL(timer, "LazyDeallocator.ReleaseTimer");
+			Assertion.DEBUG_CONDITION(timer == _timer, "LazyDeallocator.ReleaseTimer");
 			if (timer != null)
 			{
 				timer.Stop();
@@ -120,9 +120,12 @@ namespace Tordara.Utility
 
 		protected virtual void TimerElapsed(Object sender, ElapsedEventArgs e)
 		{
-			Assertion.DEBUG_CONDITION(_prepared == true, "LazyDeallocator.TimerElapsed._prepared");
+			Assertion.DEBUG_CONDITION(_prepared == false, "LazyDeallocator.TimerElapsed._prepared");
 			lock(_syncObj)
 			{
+				// A timer reset by PrepareResource meanwhile must not deallocate
+				if (sender != _timer)
+					return;
 				ReleaseTimer(_timer);
 				DeallocateResource(_provider, _resource);
 				_prepared = false;
@@ -142,8 +145,8 @@ namespace Tordara.Utility
 					}
 				}
 			}
-			_disposed = true;
 			base.Dispose(disposing);
+			_disposed = true;
 
 			if(disposing)
 			{

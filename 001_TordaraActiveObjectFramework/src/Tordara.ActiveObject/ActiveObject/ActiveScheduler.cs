@@ -21,13 +21,13 @@ namespace Tordara.ActiveObject.Framework
 
         protected IQueueSortStrategy _currentSortStrategy = null;
 
-        private static bool _paused = true;
+        private bool _paused = false;
 
         private long _messageId = 0;
 
         Thread _queueThread = null;
 
-        protected static List<IOperation> _operationList = new List<IOperation>();
+        protected List<IOperation> _operationList = new List<IOperation>();
 
         public ActiveScheduler(ThreadPriority priority)
         {
@@ -111,11 +111,11 @@ namespace Tordara.ActiveObject.Framework
         /// <summary>
         /// Dequeues the operation.
         /// </summary>
-        /// <returns>unit of work</returns>
+        /// <returns>unit of work, or null while no guard allows one</returns>
         protected virtual IOperation Dequeue(out Exception guardError)
         {
-            IOperation result = _shutdownOperation;
-            Assertion.DEBUG_NOTNULL(result, "ActiveScheduler.Dequeue.result");
+            IOperation result = null;
+            Assertion.DEBUG_NOTNULL(_shutdownOperation, "ActiveScheduler.Dequeue._shutdownOperation");
 
             bool allow = false;
             guardError = null;
@@ -168,6 +168,8 @@ namespace Tordara.ActiveObject.Framework
                     operation = Dequeue(out exception);
                 }
 
+                if (operation == null)
+                    continue;
                 if (operation == _shutdownOperation)
                     break;
 
@@ -188,9 +190,9 @@ namespace Tordara.ActiveObject.Framework
                     {
                         operation.Failed(err);//set Future<TReturnValue>::State to faile by -> _future.SetError(exception);
                     }
-                    catch (Exception _err)
+                    catch (Exception)
                     {
-                        throw new OperationFailedMethodException("The calling of Failed method was wrong", _err);
+                        //the future already carries the error; a failing Failed method must not end the worker thread
                     }
                 }
                 finally

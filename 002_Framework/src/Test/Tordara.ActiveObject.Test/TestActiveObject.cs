@@ -43,12 +43,84 @@ namespace Tordara.ActiveObject.Test
             using (ActiveScheduler dispatcher = new ActiveScheduler())
             {
                 dispatcher.WhenOperationProcessed += (sender, operation) => processed++;
-                dispatcher.Start();
                 List<Future<int>> futureList = _GetFutureList(dispatcher, new string[] { "NormalPriorityDoSomething", "ErrorServantDoSomething", "HighestPriorityDoSomething" });
                 foreach (var future in futureList)
                     future.Wait();
             }
             Assert.AreEqual(3, processed);
+        }
+
+        private class StepServant : IServant<string>
+        {
+            public bool Allowed = true;
+            public string[] Steps;
+            public int Step = 0;
+
+            public string DoWork()
+            {
+                string result = Steps[Step++];
+                if (result == "fail")
+                    throw new Exception(result);
+                return result;
+            }
+
+            public void RollbackWork()
+            {
+                throw new Exception("rollback");
+            }
+
+            public bool CanDoWork()
+            {
+                return Allowed;
+            }
+        }
+
+        [Test]
+        public void CanWaitForGuardAndSurviveFailedRollback()
+        {
+            using (ActiveScheduler dispatcher = new ActiveScheduler())
+            {
+                ActiveObjectProxyServant proxy = new ActiveObjectProxyServant();
+                StepServant servant = new StepServant { Allowed = false, Steps = new string[] { "fail", "done" } };
+                var future = proxy.Execute<string>(dispatcher, typeof(ServantOperation<string>), servant, OperationPriorityId.Normal);
+                Assert.AreEqual(false, future.TryWait(500));
+
+                servant.Allowed = true;
+                Assert.AreEqual(true, future.TryWait(5000));
+                Assert.AreEqual(true, future.HasFailed);
+                Assert.AreEqual("done", proxy.Execute<string>(dispatcher, typeof(ServantOperation<string>), servant, OperationPriorityId.Normal).Value);
+            }
+        }
+
+        [Test]
+        public void CanExecuteAllPastNullStep()
+        {
+            using (ActiveScheduler dispatcher = new ActiveScheduler())
+            {
+                StepServant servant = new StepServant { Steps = new string[] { null, "done" } };
+                Future future = new ActiveObjectProxyServant().ExecuteAll<string>(dispatcher, typeof(ServantOperation<string>), servant, OperationPriorityId.Normal, "done");
+                Assert.AreEqual(true, future.TryWait(5000));
+                Assert.AreEqual(true, future.HasSucceeded);
+                Assert.AreEqual(2, servant.Step);
+            }
+        }
+
+        [Test]
+        public void CanPauseOneOfTwoDispatchers()
+        {
+            using (ActiveScheduler paused = new ActiveScheduler())
+            using (ActiveScheduler running = new ActiveScheduler())
+            {
+                CustomActiveObjectProxy<PassiveObjTest> ao = new CustomActiveObjectProxy<PassiveObjTest>();
+                paused.Stop();
+                var pausedFuture = ao.Execute<int>(paused, "GuardedDoSomethingOK", _GetDefaultParams());
+                var runningFuture = ao.Execute<int>(running, "GuardedDoSomethingOK", _GetDefaultParams());
+                Assert.AreEqual(true, runningFuture.TryWait(5000));
+                Assert.AreEqual(true, pausedFuture.IsPending);
+
+                paused.Start();
+                Assert.AreEqual(true, pausedFuture.TryWait(5000));
+            }
         }
 
         [Test]
