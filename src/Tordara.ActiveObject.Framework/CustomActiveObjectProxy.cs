@@ -29,7 +29,7 @@ namespace Tordara.ActiveObject.Framework
 		{
 			Assertion.ALWAYS_NOTNULL (dispatcher, "CustomActiveObjectProxy.Execute2.dispatcher");
 			Assertion.ALWAYS_CONDITION (!string.IsNullOrEmpty (servantMethodName), "CustomActiveObjectProxy.Execute2.servantMethodName");
-			Assertion.ALWAYS_NOTNULL ((object)doneCallback, "CustomActiveObjectProxy.Execute2.doneCallback");
+			Assertion.ALWAYS_NOTNULL (doneCallback, "CustomActiveObjectProxy.Execute2.doneCallback");
 
 			var servantAndGuardMethodInfo = _GetServantAndGuardMethodInfo(servantMethodName);
 			var future = FutureBuilder.Build<TReturnValue>(typeof (FutureCallback<TReturnValue>), doneCallback);

@@ -16,14 +16,13 @@ namespace Tordara.ActiveObject.Framework
             Assertion.DEBUG_NOTNULL(guardMethodInfo, "ActiveObjProxy._Execute.guardMethodInfo");
             Assertion.DEBUG_NOTNULL(future, "ActiveObjProxy._Execute.future");
 
-            var operation = Activator.CreateInstance(
+            return Activator.CreateInstance(
                 operationType,
                 priority,
                 future,
                 MethodInvokerBuilder.BuildInvoker(guardMethodInfo),
                 MethodInvokerBuilder.BuildInvoker(servantMethodInfo),
                 servantParameters) as IOperation;
-            return operation;
         }
 
         public static IOperation BuildServantOperation<TReturnValue>(Type operationType, int priority, Future<TReturnValue> future, IServant<TReturnValue> servant, object[] servantParameters)
@@ -32,13 +31,12 @@ namespace Tordara.ActiveObject.Framework
             Assertion.DEBUG_NOTNULL(operationType, "ActiveObjProxy._CreateOperationServant.operationType");
             Assertion.DEBUG_NOTNULL(servant, "ActiveObjProxy._CreateOperationServant.servant");
 
-            var operation = Activator.CreateInstance(
+            return Activator.CreateInstance(
                 operationType,
                 servant,
                 priority,
                 future,
                 servantParameters) as IOperation;
-            return operation;
         }
     }
 }

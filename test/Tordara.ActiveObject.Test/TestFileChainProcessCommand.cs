@@ -117,11 +117,11 @@ namespace Tordara.ActiveObject.Test {
         public void CanExecuteOnePiece() {
             byte[] piece = null;
             int progress = 0;
-            var p4 = new ProcessFileByPiecesCommand(fileName, OperationPriorityId.Normal);
-            p4.OnProcessFilePiece = bytes => piece = bytes;
-            p4.OnProcessFileProgress = percent => progress = percent;
+            var command = new ProcessFileByPiecesCommand(fileName, OperationPriorityId.Normal);
+            command.OnProcessFilePiece = bytes => piece = bytes;
+            command.OnProcessFileProgress = percent => progress = percent;
 
-            var future = new ActiveObjectProxyServant().Execute<int>(_scheduler, typeof(ServantOperation<int>), p4, OperationPriorityId.Normal);
+            var future = new ActiveObjectProxyServant().Execute<int>(_scheduler, typeof(ServantOperation<int>), command, OperationPriorityId.Normal);
             Assert.AreEqual(10 * 1024 * 1024, future.Value);
             Assert.IsTrue(File.ReadAllBytes(fileName).Take(future.Value).SequenceEqual(piece));
             Assert.AreEqual(40, progress);
@@ -141,18 +141,18 @@ namespace Tordara.ActiveObject.Test {
                 ActiveObjectProxyServant aps = new ActiveObjectProxyServant();
 
                 OperationPriorityId priority = OperationPriorityId.Lowest;
-                var p4 = new ProcessFileByPiecesCommand(fileName, priority);
-                p4.OnProcessFilePiece = (bytes) => {
+                var command = new ProcessFileByPiecesCommand(fileName, priority);
+                command.OnProcessFilePiece = (bytes) => {
                     onProcessFileChain(bytes, fs);
                 };
 
                 f = doneCallback == null ? aps.ExecuteAll<int>(
                     scheduler,
                     typeof(ServantOperation<int>),
-                    p4,
+                    command,
                     priority,
                     0
-                ) : aps.ExecuteAll<int>(scheduler, typeof(ServantOperation<int>), p4, priority, 0, doneCallback);
+                ) : aps.ExecuteAll<int>(scheduler, typeof(ServantOperation<int>), command, priority, 0, doneCallback);
 
                 if (cancel) {
                     aps.CancelExecute(f.GetId());
